@@ -7,10 +7,10 @@ using System.Web.UI.WebControls;
 using System.Web.UI.WebControls.WebParts;
 using System.Xml;
 using System.Data;
-using ZoomLa.Common;
-using ZoomLa.Components;
-using ZoomLa.Model;
-using ZoomLa.BLL;
+using EvreTix.Common;
+using EvreTix.Components;
+using EvreTix.Model;
+using EvreTix.BLL;
 public partial class User_BidManage_BidOrderlist : System.Web.UI.Page
 {
     protected B_Product bll = new B_Product();
@@ -76,7 +76,7 @@ public partial class User_BidManage_BidOrderlist : System.Web.UI.Page
             GetYunFei(DataConverter.CLng(Delivery.SelectedValue));
             Binddddizhi();
 
-            ZoomLa.Model.M_Compete MCompete = bcompete.GetSelect(DataConverter.CLng(Request.QueryString["cid"]));
+            EvreTix.Model.M_Compete MCompete = bcompete.GetSelect(DataConverter.CLng(Request.QueryString["cid"]));
 
             if (MCompete != null && MCompete.ID > 0)
             {

@@ -1,0 +1,77 @@
+using System.Text.RegularExpressions;
+using Xunit;
+
+[Collection("site")]
+public class DefaultTests
+{
+    readonly Site site;
+    public DefaultTests(Site site) { this.site = site; }
+
+    int Compete(string product, int type, string endTime, int lastUser)
+    {
+        int shop = site.Insert("Product", "Proname, ProUnit", "'" + product + "', '台'");
+        return site.Insert("Compete", "ShopId, ComType, EndTime, LastUserID", shop + ", " + type + ", " + endTime + ", " + lastUser);
+    }
+
+    [Fact]
+    public void ListsTheCompetitionsOfTheTypeThatTheUserBidIn()
+    {
+        int user = site.User("d1"), other = site.User("d1o");
+        site.Bids(Compete("d1running", 0, Site.Future, user), user, 2);
+        site.Bids(Compete("d1won", 0, Site.Past, user), user, 3);
+        site.Bids(Compete("d1lost", 0, Site.Past, other), user, 1);
+        site.Bids(Compete("d1trial", 1, Site.Future, user), user, 1);
+        Compete("d1notbid", 0, Site.Future, other);
+
+        string html = site.Get("d1", "Default.aspx?type=0");
+        Assert.Contains("我正在参与的竞拍", html);
+        Assert.Contains("d1running一台</td>", html);
+        Assert.Matches("d1running一台</td>(.|\\n)*?您一共出价2次，未成功(.|\\n)*d1won一台</td>(.|\\n)*?您一共出价3次，已成功"
+            + "(.|\\n)*d1lost一台</td>(.|\\n)*?您一共出价1次，未成功", html);
+        Assert.DoesNotContain("d1trial", html);
+        Assert.DoesNotContain("d1notbid", html);
+
+        html = site.Get("d1", "Default.aspx?type=1");
+        Assert.Contains("我正在参与的体验游戏", html);
+        Assert.Contains("d1trial一台", html);
+        Assert.DoesNotContain("d1running", html);
+    }
+
+    [Fact]
+    public void PagesReachTheSecondPageByTheNextLinkAndByThePageList()
+    {
+        int user = site.User("d2");
+        site.Bids(Compete("d2first", 1, Site.Future, user), user, 1);
+        site.Bids(Compete("d2second", 1, Site.Future, user), user, 1);
+
+        string html = site.Get("d2", "Default.aspx?type=1&txtPage=1");
+        Assert.Contains("d2first", html);
+        Assert.DoesNotContain("d2second", html);
+        string next = Regex.Match(html, "<span id=\"Downpage\"><a href=([^>]+)>").Groups[1].Value;
+        string second = site.Get("d2", "Default.aspx" + next);
+        Assert.Contains("d2second", second);
+        Assert.DoesNotContain("d2first", second);
+        Assert.Contains("<span id=\"Nowpage\">2</span>", second);
+
+        var postBack = site.PostBack("d2", "Default.aspx?type=1", html, "DropDownList1", "DropDownList1", "2");
+        second = postBack.Content.ReadAsStringAsync().Result;
+        Assert.Contains("d2second", second);
+        Assert.DoesNotContain("d2first", second);
+    }
+
+    [Fact]
+    public void ShowsNoRowsWithoutBidsOrWithoutAValidSignIn()
+    {
+        int user = site.User("d3");
+        site.User("d3none");
+        site.Bids(Compete("d3running", 0, Site.Future, user), user, 1);
+        Assert.Contains("d3running", site.Get("d3", "Default.aspx?type=0"));
+
+        foreach (string html in new[] { site.Get("d3none", "Default.aspx?type=0"), site.Get(null, "Default.aspx?type=0"),
+            site.Get("d3\"", "Default.aspx?type=0") })
+        {
+            Assert.Contains("<div id=\"nocont\">", html);
+            Assert.DoesNotContain("d3running", html);
+        }
+    }
+}
