@@ -127,11 +127,11 @@ public partial class User_BidManage_BidEnd : System.Web.UI.Page
             {
                 Nextpage.Enabled = true;
             }
-            // Each link carries txtPage so the page size survives GET navigation.
-            Toppage.Text = "<a href=?Currentpage=0&txtPage=" + objPage.PageSize + ">首页</a>";
+            // Each link carries type and txtPage so the list and the page size survive GET navigation.
+            Toppage.Text = "<a href=?type=" + type + "&Currentpage=0&txtPage=" + objPage.PageSize + ">首页</a>";
             if (Nextpage.Enabled)
             {
-                Nextpage.Text = "<a href=?Currentpage=" + PrevPageNumber.ToString() + "&txtPage=" + objPage.PageSize + ">上一页</a>";
+                Nextpage.Text = "<a href=?type=" + type + "&Currentpage=" + PrevPageNumber.ToString() + "&txtPage=" + objPage.PageSize + ">上一页</a>";
             }
             else
             {
@@ -139,13 +139,13 @@ public partial class User_BidManage_BidEnd : System.Web.UI.Page
             }
             if (Downpage.Enabled)
             {
-                Downpage.Text = "<a href=?Currentpage=" + NextPageNumber.ToString() + "&txtPage=" + objPage.PageSize + ">下一页</a>";
+                Downpage.Text = "<a href=?type=" + type + "&Currentpage=" + NextPageNumber.ToString() + "&txtPage=" + objPage.PageSize + ">下一页</a>";
             }
             else
             {
                 Downpage.Text = "下一页";
             }
-            Endpage.Text = "<a href=?Currentpage=" + lastpage.ToString() + "&txtPage=" + objPage.PageSize + ">尾页</a>";
+            Endpage.Text = "<a href=?type=" + type + "&Currentpage=" + lastpage.ToString() + "&txtPage=" + objPage.PageSize + ">尾页</a>";
             Nowpage.Text = CurrentPage.ToString();
             PageSize.Text = pageCount.ToString();
             txtPage.Text = objPage.PageSize.ToString();

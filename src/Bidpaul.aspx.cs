@@ -156,12 +156,12 @@ public partial class User_BidManage_Bidpaul : System.Web.UI.Page
             {
                 Nextpage.Enabled = true;
             }
-            // Every link carries the page size in txtPage, so the chosen size survives plain GET
+            // Every link carries the type and the page size in txtPage, so the list and the chosen size survive plain GET
             // navigation.
-            Toppage.Text = "<a href=?Currentpage=0&txtPage=" + objPage.PageSize + ">首页</a>";
+            Toppage.Text = "<a href=?type=" + type + "&Currentpage=0&txtPage=" + objPage.PageSize + ">首页</a>";
             if (Nextpage.Enabled)
             {
-                Nextpage.Text = "<a href=?Currentpage=" + PrevPageNumber.ToString() + "&txtPage=" + objPage.PageSize + ">上一页</a>";
+                Nextpage.Text = "<a href=?type=" + type + "&Currentpage=" + PrevPageNumber.ToString() + "&txtPage=" + objPage.PageSize + ">上一页</a>";
             }
             else
             {
@@ -169,13 +169,13 @@ public partial class User_BidManage_Bidpaul : System.Web.UI.Page
             }
             if (Downpage.Enabled)
             {
-                Downpage.Text = "<a href=?Currentpage=" + NextPageNumber.ToString() + "&txtPage=" + objPage.PageSize + ">下一页</a>";
+                Downpage.Text = "<a href=?type=" + type + "&Currentpage=" + NextPageNumber.ToString() + "&txtPage=" + objPage.PageSize + ">下一页</a>";
             }
             else
             {
                 Downpage.Text = "下一页";
             }
-            Endpage.Text = "<a href=?Currentpage=" + lastpage.ToString() + "&txtPage=" + objPage.PageSize + ">尾页</a>";
+            Endpage.Text = "<a href=?type=" + type + "&Currentpage=" + lastpage.ToString() + "&txtPage=" + objPage.PageSize + ">尾页</a>";
             Nowpage.Text = CurrentPage.ToString();
             PageSize.Text = pageCount.ToString();
             txtPage.Text = objPage.PageSize.ToString();

@@ -7,21 +7,15 @@ public class DefaultTests
     readonly Site site;
     public DefaultTests(Site site) { this.site = site; }
 
-    int Compete(string product, int type, string endTime, int lastUser)
-    {
-        int shop = site.Insert("Product", "Proname, ProUnit", "'" + product + "', '台'");
-        return site.Insert("Compete", "ShopId, ComType, EndTime, LastUserID", shop + ", " + type + ", " + endTime + ", " + lastUser);
-    }
-
     [Fact]
     public void ListsTheCompetitionsOfTheTypeThatTheUserBidIn()
     {
         int user = site.User("d1"), other = site.User("d1o");
-        site.Bids(Compete("d1running", 0, Site.Future, user), user, 2);
-        site.Bids(Compete("d1won", 0, Site.Past, user), user, 3);
-        site.Bids(Compete("d1lost", 0, Site.Past, other), user, 1);
-        site.Bids(Compete("d1trial", 1, Site.Future, user), user, 1);
-        Compete("d1notbid", 0, Site.Future, other);
+        site.Bids(site.Compete("d1running", Site.Future, user), user, 2);
+        site.Bids(site.Compete("d1won", Site.Past, user), user, 3);
+        site.Bids(site.Compete("d1lost", Site.Past, other), user, 1);
+        site.Bids(site.Compete("d1trial", Site.Future, user, ", ComType", ", 1"), user, 1);
+        site.Compete("d1notbid", Site.Future, other);
 
         string html = site.Get("d1", "Default.aspx?type=0");
         Assert.Contains("我正在参与的竞拍", html);
@@ -41,8 +35,8 @@ public class DefaultTests
     public void PagesReachTheSecondPageByTheNextLinkAndByThePageList()
     {
         int user = site.User("d2");
-        site.Bids(Compete("d2first", 1, Site.Future, user), user, 1);
-        site.Bids(Compete("d2second", 1, Site.Future, user), user, 1);
+        site.Bids(site.Compete("d2first", Site.Future, user, ", ComType", ", 1"), user, 1);
+        site.Bids(site.Compete("d2second", Site.Future, user, ", ComType", ", 1"), user, 1);
 
         string html = site.Get("d2", "Default.aspx?type=1&txtPage=1");
         Assert.Contains("d2first", html);
@@ -64,7 +58,7 @@ public class DefaultTests
     {
         int user = site.User("d3");
         site.User("d3none");
-        site.Bids(Compete("d3running", 0, Site.Future, user), user, 1);
+        site.Bids(site.Compete("d3running", Site.Future, user), user, 1);
         Assert.Contains("d3running", site.Get("d3", "Default.aspx?type=0"));
 
         foreach (string html in new[] { site.Get("d3none", "Default.aspx?type=0"), site.Get(null, "Default.aspx?type=0"),

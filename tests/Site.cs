@@ -42,6 +42,12 @@ public sealed class Site : IDisposable
         return int.Parse(Sql("insert into " + table + " (" + columns + ") values (" + values + "); select last_insert_rowid();"));
     }
     public int User(string name) { return Insert("UserInfo", "UserName, UserPwd", "'" + name + "', 'pw'"); }
+    /// <summary>A competition of a new product named "product" (LinPrice 500, 5 counted in stock); "columns" and "values" add to it.</summary>
+    public int Compete(string product, string endTime, int lastUser, string columns = "", string values = "")
+    {
+        int shop = Insert("Product", "Proname, ProUnit, LinPrice, Stock, JisuanFs", "'" + product + "', '台', 500, 5, 1");
+        return Insert("Compete", "ShopId, EndTime, LastUserID" + columns, shop + ", " + endTime + ", " + lastUser + values);
+    }
     public void Bids(int compete, int user, int count)
     {
         for (int i = 0; i < count; i++) Insert("CompeteHistory", "CompeteID, UserID", compete + ", " + user);
