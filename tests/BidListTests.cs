@@ -33,11 +33,12 @@ public class BidListTests
     {
         int user = site.User("p1"), other = site.User("p1o");
         int order = site.Insert("OrderList", "OrderNo, Userid", "'p1order', " + user);
+        int othersOrder = site.Insert("OrderList", "OrderNo, Userid", "'p1oorder', " + other);
         int canBuy = site.Compete("p1canbuy", Site.Past, other, ", DepVal", ", 2");
         site.Bids(canBuy, user, 4);
         foreach (int c in new[] { site.Compete("p1bought", Site.Past, other, ", OrderID", ", " + order),
             site.Compete("p1givenup", Site.Past, other, ", ComState", ", 5"), site.Compete("p1running", Site.Future, other),
-            site.Compete("p1won", Site.Past, user) })
+            site.Compete("p1won", Site.Past, user), site.Compete("p1boughtbyother", Site.Past, other, ", OrderID", ", " + othersOrder) })
             site.Bids(c, user, 1);
         site.Compete("p1notbid", Site.Past, other);
 

@@ -62,7 +62,7 @@ public class DefaultTests
         Assert.Contains("d3running", site.Get("d3", "Default.aspx?type=0"));
 
         foreach (string html in new[] { site.Get("d3none", "Default.aspx?type=0"), site.Get(null, "Default.aspx?type=0"),
-            site.Get("d3\"", "Default.aspx?type=0") })
+            site.Get("d3", "Default.aspx?type=0", "wrong") })
         {
             Assert.Contains("<div id=\"nocont\">", html);
             Assert.DoesNotContain("d3running", html);

@@ -21,12 +21,13 @@ public sealed class Site : IDisposable
         start.Environment["STORE"] = store;
         server = Process.Start(start);
         http.BaseAddress = new Uri("http://127.0.0.1:" + port + "/");
-        for (int i = 0; ; i++)
+        for (int i = 0; i < 120; i++, Thread.Sleep(1000))
         {
-            try { if (http.GetAsync("OrderOver.aspx").Result.StatusCode == HttpStatusCode.OK) break; }
-            catch (AggregateException) when (i < 120) { }
-            Thread.Sleep(1000);
+            try { if (http.GetAsync("OrderOver.aspx").Result.StatusCode == HttpStatusCode.OK) return; }
+            catch (AggregateException) { }
         }
+        Dispose();
+        throw new Exception("The site did not answer on port " + port);
     }
 
     public string Sql(string sql)
@@ -53,15 +54,15 @@ public sealed class Site : IDisposable
         for (int i = 0; i < count; i++) Insert("CompeteHistory", "CompeteID, UserID", compete + ", " + user);
     }
 
-    /// <summary>A GET, or a POST of "form", with the sign-in cookie of "user" (password "pw").</summary>
-    public HttpResponseMessage Send(string user, string url, Dictionary<string, string> form = null)
+    /// <summary>A GET, or a POST of "form", with the sign-in cookie of "user".</summary>
+    public HttpResponseMessage Send(string user, string url, Dictionary<string, string> form = null, string password = "pw")
     {
         var request = new HttpRequestMessage(form == null ? HttpMethod.Get : HttpMethod.Post, url);
-        if (user != null) request.Headers.Add("Cookie", "User=UserName=" + user + "&Password=pw");
+        if (user != null) request.Headers.Add("Cookie", "User=UserName=" + user + "&Password=" + password);
         if (form != null) request.Content = new FormUrlEncodedContent(form);
         return http.Send(request);
     }
-    public string Get(string user, string url) { return Send(user, url).Content.ReadAsStringAsync().Result; }
+    public string Get(string user, string url, string password = "pw") { return Send(user, url, null, password).Content.ReadAsStringAsync().Result; }
 
     /// <summary>Posts the form of "html" back to "url" as the browser does for "target", with "changes" made to its fields.</summary>
     public HttpResponseMessage PostBack(string user, string url, string html, string target, params string[] changes)
