@@ -1,9 +1,9 @@
 #!/bin/sh
 # Starts the site on http://127.0.0.1:$PORT (8080 when unset): fastcgi-mono-server4 on $PORT+1 behind nginx.
 # STORE is the SQLite file (db/store.db when unset), made from db/schema.sql when it is missing.
+export STORE=$(realpath -m "${STORE:-$(dirname "$0")/db/store.db}")
 cd "$(dirname "$0")" && root=$(pwd)
 PORT=${PORT:-8080}
-export STORE=${STORE:-$root/db/store.db}
 [ -f "$STORE" ] || sqlite3 "$STORE" < db/schema.sql || exit 1
 run=$(mktemp -d)
 cat > "$run/nginx.conf" <<CONF
