@@ -47,8 +47,7 @@ public class DefaultTests
         Assert.DoesNotContain("d2first", second);
         Assert.Contains("<span id=\"Nowpage\">2</span>", second);
 
-        var postBack = site.PostBack("d2", "Default.aspx?type=1", html, "DropDownList1", "DropDownList1", "2");
-        second = postBack.Content.ReadAsStringAsync().Result;
+        second = site.Post("d2", "Default.aspx?type=1", html, "DropDownList1", "DropDownList1", "2");
         Assert.Contains("d2second", second);
         Assert.DoesNotContain("d2first", second);
     }

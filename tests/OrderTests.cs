@@ -7,15 +7,11 @@ public class OrderTests
     readonly Site site;
     public OrderTests(Site site) { this.site = site; }
 
-    string Post(string user, string url, string html, string target, params string[] changes)
-    {
-        return site.PostBack(user, url, html, target, changes).Content.ReadAsStringAsync().Result;
-    }
     /// <summary>Opens the order form for the competition and clicks Button1 with "changes" made to the fields.</summary>
     string Submit(string user, int compete, params string[] changes)
     {
         string url = "BidOrderlist.aspx?cid=" + compete + "&Type=2";
-        return Post(user, url, site.Get(user, url), "", changes.Concat(new[] { "Button1", "提交订单" }).ToArray());
+        return site.Post(user, url, site.Get(user, url), "", changes.Concat(new[] { "Button1", "提交订单" }).ToArray());
     }
 
     [Fact]
@@ -47,9 +43,9 @@ public class OrderTests
         Assert.Contains("value=\"张三\" name=\"Receiver\"", html);
         Assert.Contains("value=\"辽宁省大连市中山路1号\" name=\"Jiedao\"", html);
 
-        html = Post("o1", url, html, "Delivery", "Delivery", ems.ToString());
+        html = site.Post("o1", url, html, "Delivery", "Delivery", ems.ToString());
         Assert.Contains("lblYunFei\">25元<", html);
-        html = Post("o1", url, html, "dddizhi", "dddizhi", second.ToString());
+        html = site.Post("o1", url, html, "dddizhi", "dddizhi", second.ToString());
         Assert.Contains("value=\"四川省成都市人民路2号\" name=\"Jiedao\"", html);
         Assert.Contains("value=\"13900000000\" name=\"Mobile\"", html);
     }

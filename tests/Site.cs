@@ -16,7 +16,7 @@ public sealed class Site : IDisposable
         string root = AppContext.BaseDirectory;
         while (!File.Exists(Path.Combine(root, "start.sh"))) root = Path.GetDirectoryName(root.TrimEnd('/'));
         int port = 20000 + 2 * Random.Shared.Next(5000);
-        var start = new ProcessStartInfo("sh", Path.Combine(root, "start.sh")) { RedirectStandardOutput = true, RedirectStandardError = true };
+        var start = new ProcessStartInfo("sh", Path.Combine(root, "start.sh"));
         start.Environment["PORT"] = port.ToString();
         start.Environment["STORE"] = store;
         server = Process.Start(start);
@@ -83,6 +83,10 @@ public sealed class Site : IDisposable
         form["__EVENTTARGET"] = target;
         for (int i = 0; i < changes.Length; i += 2) form[changes[i]] = changes[i + 1];
         return Send(user, url, form);
+    }
+    public string Post(string user, string url, string html, string target, params string[] changes)
+    {
+        return PostBack(user, url, html, target, changes).Content.ReadAsStringAsync().Result;
     }
     static string Attr(string tag, string name)
     {
