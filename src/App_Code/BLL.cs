@@ -43,9 +43,10 @@ namespace EvreTix.BLL
         {
             T model = new T();
             DataTable dt = Table("select * from " + typeof(T).Name.Substring(2) + " where " + where, args);
-            foreach (FieldInfo f in typeof(T).GetFields())
-                if (dt.Rows.Count > 0 && dt.Columns.Contains(f.Name) && dt.Rows[0][f.Name] != DBNull.Value)
-                    f.SetValue(model, Convert.ChangeType(dt.Rows[0][f.Name], f.FieldType));
+            if (dt.Rows.Count > 0)
+                foreach (FieldInfo f in typeof(T).GetFields())
+                    if (dt.Columns.Contains(f.Name) && dt.Rows[0][f.Name] != DBNull.Value)
+                        f.SetValue(model, Convert.ChangeType(dt.Rows[0][f.Name], f.FieldType));
             return model;
         }
         /// <summary>Adds the model to its table; its "id" field is left to the store.</summary>
