@@ -67,12 +67,13 @@ public partial class User_BidManage_BidEnd : System.Web.UI.Page
                 objPage.PageSize = DataConverter.CLng(Request.QueryString["txtPage"]);
 
             }
-            // A posted page size overrides the query-string one. With neither present,
-            // PagedDataSource's default of 10 applies.
+            // A posted page size overrides the query-string one. With neither present, or with a
+            // size below 1, PagedDataSource's default of 10 applies.
             if (Request.Form["txtPage"] != null && Request.Form["txtPage"] != "")
             {
                 objPage.PageSize = DataConverter.CLng(Request.Form["txtPage"]);
             }
+            if (objPage.PageSize < 1) objPage.PageSize = 10;
 
             // Converts the 1-based page number to a 0-based index.
             objPage.CurrentPageIndex = CurrentPage - 1;

@@ -57,17 +57,16 @@ public partial class User_BidManage_BidOrderlist : System.Web.UI.Page
         {
             payht.Add(dr[1].ToString(), dr[0].ToString());
         }
-        
-        Payment.DataSource = payht;
-        Payment.DataValueField = "key";
-        Payment.DataTextField = "value";
-        Payment.DataBind();
 
         DataTable dt = Dll.GetDelivierAll();
         DataView dv = dt.DefaultView;
         DataTable delivierable = dv.ToTable(false, new string[] { "deliname", "id" });
         if (!IsPostBack)
         {
+            Payment.DataSource = payht;
+            Payment.DataValueField = "key";
+            Payment.DataTextField = "value";
+            Payment.DataBind();
             Delivery.DataSource = delivierable;
             Delivery.DataValueField = "id";
             Delivery.DataTextField = "deliname";
@@ -113,8 +112,8 @@ public partial class User_BidManage_BidOrderlist : System.Web.UI.Page
                     lblshijia.Text = MCompete.InitPrice.ToString();
                 }
             }
+            AddCartPro();
         }
-        AddCartPro();
     }
     private void AddCartPro()
     {
@@ -198,7 +197,7 @@ public partial class User_BidManage_BidOrderlist : System.Web.UI.Page
                     ListItem li = new ListItem();
                     li.Value = dr["id"].ToString();
                     li.Text = dr["Street"].ToString();
-                    if (dr["isDefault"].ToString().Trim() == "0")
+                    if (dr["isDefault"].ToString().Trim() == "1")
                     {
                         ID = DataConverter.CLng(dr["id"].ToString());
                     }
@@ -265,7 +264,7 @@ public partial class User_BidManage_BidOrderlist : System.Web.UI.Page
             if (Mprodectstock.JisuanFs == 1 && status == 0)
             {
                 int shengyu = Mprodectstock.Stock - cartpronum;
-                if (shengyu <= 0)
+                if (shengyu < 0)
                 {
                     klstatus++;
                     pstring = pstring + carprotable.Rows[i]["Proname"] + "、";

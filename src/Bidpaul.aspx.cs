@@ -87,7 +87,7 @@ public partial class User_BidManage_Bidpaul : System.Web.UI.Page
 
 
             // A posted page size is applied after the query-string one, so it overrides it. With
-            // neither present, PagedDataSource keeps its default size of 10.
+            // neither present, or with a size below 1, PagedDataSource keeps its default size of 10.
             if (Request.QueryString["txtPage"] != null && Request.QueryString["txtPage"] != "")
             {
                 objPage.PageSize = DataConverter.CLng(Request.QueryString["txtPage"]);
@@ -97,6 +97,7 @@ public partial class User_BidManage_Bidpaul : System.Web.UI.Page
             {
                 objPage.PageSize = DataConverter.CLng(Request.Form["txtPage"]);
             }
+            if (objPage.PageSize < 1) objPage.PageSize = 10;
 
             // The page number is 1-based and PagedDataSource's index is 0-based, so page 3 becomes
             // index 2.

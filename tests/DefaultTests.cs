@@ -46,6 +46,7 @@ public class DefaultTests
         Assert.Contains("d2second", second);
         Assert.DoesNotContain("d2first", second);
         Assert.Contains("<span id=\"Nowpage\">2</span>", second);
+        Assert.Contains("d2second", site.Get("d2", "Default.aspx?type=1&txtPage=0"));
 
         second = site.Post("d2", "Default.aspx?type=1", html, "DropDownList1", "DropDownList1", "2");
         Assert.Contains("d2second", second);

@@ -21,9 +21,9 @@ public class OrderTests
         site.Insert("PayPlat", "PayPlatName", "'o1pay'");
         int express = site.Insert("Delivier", "deliname, delitype", "'o1express', 10");
         int ems = site.Insert("Delivier", "deliname, delitype", "'o1ems', 25");
-        site.Insert("UserRecei", "UserID, ReceivName, Provinces, Street, phone, isDefault", user + ", '张三', '辽宁 大连', '中山路1号', '0411-1', 0");
+        site.Insert("UserRecei", "UserID, ReceivName, Provinces, Street, phone, isDefault", user + ", '张三', '辽宁 大连', '中山路1号', '0411-1', 1");
         int second = site.Insert("UserRecei", "UserID, ReceivName, Provinces, Street, MobileNum, isDefault",
-            user + ", '李四', '四川 成都', '人民路2号', '13900000000', 1");
+            user + ", '李四', '四川 成都', '人民路2号', '13900000000', 0");
         int won = site.Compete("o1won", Site.Past, user, ", InitPrice, DepVal", ", 120, 2");
         int lost = site.Compete("o1lost", Site.Past, site.User("o1o"), ", DepVal", ", 2");
         site.Bids(won, user, 3);
@@ -48,6 +48,7 @@ public class OrderTests
         html = site.Post("o1", url, html, "dddizhi", "dddizhi", second.ToString());
         Assert.Contains("value=\"四川省成都市人民路2号\" name=\"Jiedao\"", html);
         Assert.Contains("value=\"13900000000\" name=\"Mobile\"", html);
+        Assert.Equal("2", site.Sql("select count(*) from Cart where userid=" + user));
     }
 
     [Fact]
@@ -88,14 +89,17 @@ public class OrderTests
         int user = site.User("o4");
         int won = site.Compete("o4won", Site.Past, user);
         string product = "(select ShopId from Compete where ID=" + won + ")";
-        site.Sql("update Product set Stock=1 where ID=" + product);
+        site.Sql("update Product set Stock=0 where ID=" + product);
         string html = Submit("o4", won);
         Assert.Contains("以下商品库存不足：o4won、请选择其他商品。", html);
         Assert.Matches("<input type=\"submit\"[^>]*disabled[^>]*id=\"Button1\"", html);
         Assert.Equal("0", site.Sql("select count(*) from OrderList where Userid=" + user));
 
+        site.Sql("update Product set Stock=1 where ID=" + product);
+        Submit("o4", won);
+        Assert.Equal("1|0", site.Sql("select count(*), (select Stock from Product where ID=" + product + ") from OrderList where Userid=" + user));
         site.Sql("update Product set JisuanFs=0 where ID=" + product);
         Submit("o4", won);
-        Assert.Equal("1|1", site.Sql("select count(*), (select Stock from Product where ID=" + product + ") from OrderList where Userid=" + user));
+        Assert.Equal("2|0", site.Sql("select count(*), (select Stock from Product where ID=" + product + ") from OrderList where Userid=" + user));
     }
 }
