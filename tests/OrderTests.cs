@@ -89,6 +89,7 @@ public class OrderTests
         int user = site.User("o4");
         int won = site.Compete("o4won", Site.Past, user);
         string product = "(select ShopId from Compete where ID=" + won + ")";
+        string ordersAndStock = "select count(*), (select Stock from Product where ID=" + product + ") from OrderList where Userid=" + user;
         site.Sql("update Product set Stock=0 where ID=" + product);
         string html = Submit("o4", won);
         Assert.Contains("以下商品库存不足：o4won、请选择其他商品。", html);
@@ -97,9 +98,9 @@ public class OrderTests
 
         site.Sql("update Product set Stock=1 where ID=" + product);
         Submit("o4", won);
-        Assert.Equal("1|0", site.Sql("select count(*), (select Stock from Product where ID=" + product + ") from OrderList where Userid=" + user));
+        Assert.Equal("1|0", site.Sql(ordersAndStock));
         site.Sql("update Product set JisuanFs=0 where ID=" + product);
         Submit("o4", won);
-        Assert.Equal("2|0", site.Sql("select count(*), (select Stock from Product where ID=" + product + ") from OrderList where Userid=" + user));
+        Assert.Equal("2|0", site.Sql(ordersAndStock));
     }
 }
