@@ -36,8 +36,7 @@ public partial class User_BidManage_BidEnd : System.Web.UI.Page
         {
             tipss.InnerText = "体验游戏竞拍成功";
         }
-        DataTable dt = new DataTable();
-        dt = bcompete.SelectCom(2, mu.UserID, "", type);
+        DataTable dt = bcompete.SelectCom(2, mu.UserID, "", type);
         if (dt != null && dt.Rows.Count > 0)
         {
             nocont.Visible = false;
@@ -53,7 +52,7 @@ public partial class User_BidManage_BidEnd : System.Web.UI.Page
             }
             else
             {
-                CurrentPage = DataConverter.CLng(Request.QueryString["CurrentPage"]); ;
+                CurrentPage = DataConverter.CLng(Request.QueryString["CurrentPage"]);
             }
             if (CurrentPage <= 0) CurrentPage = 1;
 
@@ -100,7 +99,6 @@ public partial class User_BidManage_BidEnd : System.Web.UI.Page
             Allnum.Text = dt.Rows.Count.ToString();
 
             int pageCount = objPage.PageCount;
-            int CurrentPage2 = objPage.CurrentPageIndex;
             int PrevPageNumber;
             int NextPageNumber;
             int lastpage;

@@ -59,7 +59,7 @@ public partial class User_BidManage_Bidpaul : System.Web.UI.Page
 
         // The query is filtered by the current user's ID, so one user never sees another user's
         // rows.
-        DataTable dt = bcompete.GetSelectTa(type, buser.GetLogin().UserID);
+        DataTable dt = bcompete.GetSelectTa(type, mu.UserID);
         if (dt != null && dt.Rows.Count > 0)
         {
             nocont.Visible = false;
@@ -75,7 +75,7 @@ public partial class User_BidManage_Bidpaul : System.Web.UI.Page
             }
             else
             {
-                CurrentPage = DataConverter.CLng(Request.QueryString["CurrentPage"]); ;
+                CurrentPage = DataConverter.CLng(Request.QueryString["CurrentPage"]);
             }
             // A missing or non-numeric page number converts to 0 or less, and is treated as page
             // 1.
@@ -128,7 +128,6 @@ public partial class User_BidManage_Bidpaul : System.Web.UI.Page
 
             // PageCount rounds up. For example, 23 rows at 10 per page gives 3 pages.
             int pageCount = objPage.PageCount;
-            int CurrentPage2 = objPage.CurrentPageIndex;
             int PrevPageNumber;
             int NextPageNumber;
             int lastpage;
@@ -258,8 +257,7 @@ public partial class User_BidManage_Bidpaul : System.Web.UI.Page
         }
         if (pro != null && type == "2")
         {
-            double per = pro.ShiPrice;
-            st = per.ToString();
+            st = pro.ShiPrice.ToString();
         }
         if (pro != null && type == "3")
         {

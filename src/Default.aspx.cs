@@ -36,7 +36,6 @@ public partial class User_BidManage_Default : System.Web.UI.Page
         {
             tipss.Text = "我正在参与的体验游戏";
         }
-        DataTable dt = new DataTable();
         // The competition IDs in the user's bid history are joined into a comma list, for example
         // "12,15,20". When there is no history, the list stays empty.
         DataTable histable = bcompetehistory.SelectByuseid(mu.UserID);
@@ -58,7 +57,7 @@ public partial class User_BidManage_Default : System.Web.UI.Page
             }
         }
 
-        dt = bcompete.SelectCom(1, 0, cstr, type);
+        DataTable dt = bcompete.SelectCom(1, 0, cstr, type);
         if (dt != null && dt.Rows.Count > 0)
         {
             nocont.Visible = false;
@@ -74,7 +73,7 @@ public partial class User_BidManage_Default : System.Web.UI.Page
             }
             else
             {
-                CurrentPage = DataConverter.CLng(Request.QueryString["CurrentPage"]); ;
+                CurrentPage = DataConverter.CLng(Request.QueryString["CurrentPage"]);
             }
             if (CurrentPage <= 0) CurrentPage = 1;
 
@@ -121,7 +120,6 @@ public partial class User_BidManage_Default : System.Web.UI.Page
             Allnum.Text = dt.Rows.Count.ToString();
 
             int pageCount = objPage.PageCount;
-            int CurrentPage2 = objPage.CurrentPageIndex;
             int PrevPageNumber;
             int NextPageNumber;
             int lastpage;
@@ -260,7 +258,7 @@ public partial class User_BidManage_Default : System.Web.UI.Page
         }
         if (pro != null && type == "3")
         {
-            st = pro.Proname.ToString() + "一" + pro.ProUnit.ToString();
+            st = pro.Proname + "一" + pro.ProUnit;
         }
         if (pro != null && type == "4")
         {
