@@ -13,13 +13,13 @@ using EvreTix.Model;
 using EvreTix.BLL;
 public partial class User_BidManage_BidOrderlist : System.Web.UI.Page
 {
-    protected B_Product bll = new B_Product();
+    protected B_Product bproduct = new B_Product();
     protected B_User buser = new B_User();
-    protected B_CartPro Cll = new B_CartPro();
-    protected B_Cart ACl = new B_Cart();
-    protected B_OrderList OCl = new B_OrderList();
-    protected B_PayPlat Pll = new B_PayPlat();
-    protected B_Delivier Dll = new B_Delivier();
+    protected B_CartPro bcartpro = new B_CartPro();
+    protected B_Cart bcart = new B_Cart();
+    protected B_OrderList borderlist = new B_OrderList();
+    protected B_PayPlat bpayplat = new B_PayPlat();
+    protected B_Delivier bdelivier = new B_Delivier();
     protected XmlDocument objXmlDoc = new XmlDocument();
     protected DataSet fileset = new DataSet();
     protected DataTable infotable;
@@ -49,7 +49,7 @@ public partial class User_BidManage_BidOrderlist : System.Web.UI.Page
         fileset.ReadXml(filename);
         infotable = fileset.Tables[0].DefaultView.Table;
 
-        DataTable paydt = Pll.GetPayPlatAll();
+        DataTable paydt = bpayplat.GetPayPlatAll();
         DataView dpayview = paydt.DefaultView;
         DataTable payplattable = dpayview.ToTable(false, new string[] { "PayPlatName", "PayPlatID" });
         System.Collections.Hashtable payht = new System.Collections.Hashtable();
@@ -58,7 +58,7 @@ public partial class User_BidManage_BidOrderlist : System.Web.UI.Page
             payht.Add(dr[1].ToString(), dr[0].ToString());
         }
 
-        DataTable dt = Dll.GetDelivierAll();
+        DataTable dt = bdelivier.GetDelivierAll();
         DataView dv = dt.DefaultView;
         DataTable delivierable = dv.ToTable(false, new string[] { "deliname", "id" });
         if (!IsPostBack)
@@ -81,7 +81,7 @@ public partial class User_BidManage_BidOrderlist : System.Web.UI.Page
             {
                 hfid.Value = MCompete.ID.ToString();
 
-                M_Product product = bll.GetproductByid(MCompete.ShopId);
+                M_Product product = bproduct.GetproductByid(MCompete.ShopId);
                 lbllinkpri.Text = product.LinPrice.ToString();
 
                 this.prodectid.Value = product.ID.ToString();
@@ -117,7 +117,7 @@ public partial class User_BidManage_BidOrderlist : System.Web.UI.Page
     }
     private void AddCartPro()
     {
-        M_Product Prod = bll.GetproductByid(DataConverter.CLng(this.prodectid.Value));
+        M_Product Prod = bproduct.GetproductByid(DataConverter.CLng(this.prodectid.Value));
         int carid = 0;
         string cartno = "CT" + Convert.ToString(System.DateTime.Now.Year) + Convert.ToString(System.DateTime.Now.Month) + Convert.ToString(System.DateTime.Now.Day)
             + Convert.ToString(System.DateTime.Now.Hour) + Convert.ToString(System.DateTime.Now.Minute) + Convert.ToString(System.DateTime.Now.Second) + Convert.ToString(System.DateTime.Now.Millisecond);
@@ -131,8 +131,8 @@ public partial class User_BidManage_BidOrderlist : System.Web.UI.Page
         Carmodel.AllMoney = DataConverter.CDouble(lblshijia.Text);
         Carmodel.Pronum = 1;
 
-        ACl.Add(Carmodel);
-        DataTable dtcar = ACl.FondCartno(cartno);
+        bcart.Add(Carmodel);
+        DataTable dtcar = bcart.FondCartno(cartno);
         if (dtcar != null && dtcar.Rows.Count > 0)
         {
             carid = DataConverter.CLng(dtcar.Rows[0]["id"].ToString());
@@ -152,9 +152,9 @@ public partial class User_BidManage_BidOrderlist : System.Web.UI.Page
         cart.Pronum = 1;
         cart.AllMoney = DataConverter.CDouble(lblshijia.Text);
 
-        Cll.Add(cart);
+        bcartpro.Add(cart);
 
-        bll.ProUpStock(Prod.ID, statuststat);
+        bproduct.ProUpStock(Prod.ID, statuststat);
 
     }
     public string getIP()
@@ -237,7 +237,7 @@ public partial class User_BidManage_BidOrderlist : System.Web.UI.Page
     }
     private void GetYunFei(int id)
     {
-        M_Delivier Md = Dll.GetDelivierByid(id);
+        M_Delivier Md = bdelivier.GetDelivierByid(id);
         if (Md != null && Md.id > 0)
         {
             this.lblYunFei.Text = Md.delitype.ToString() + "元";
@@ -254,12 +254,12 @@ public partial class User_BidManage_BidOrderlist : System.Web.UI.Page
         M_CartPro cartmodel = new M_CartPro();
 
         int idcart = DataConverter.CLng(hfcid.Value);
-        DataTable carprotable = Cll.GetCartProCartID(idcart);
+        DataTable carprotable = bcartpro.GetCartProCartID(idcart);
         for (int i = 0; i < carprotable.Rows.Count; i++)
         {
             int cartpronum = DataConverter.CLng(carprotable.Rows[i]["Pronum"]);
             int idprodect1 = DataConverter.CLng(carprotable.Rows[i]["ProID"]);
-            M_Product Mprodectstock = bll.GetproductByid(idprodect1);
+            M_Product Mprodectstock = bproduct.GetproductByid(idprodect1);
             int status = Mprodectstock.Allowed;
             if (Mprodectstock.JisuanFs == 1 && status == 0)
             {
@@ -274,7 +274,7 @@ public partial class User_BidManage_BidOrderlist : System.Web.UI.Page
         if (klstatus == 0)
         {
             int carid = DataConverter.CLng(hfcid.Value);
-            M_Cart carmodel = ACl.GetCartByid(carid);
+            M_Cart carmodel = bcart.GetCartByid(carid);
             string username = carmodel.Username;
             int idcar = carmodel.ID;
             string cartid1 = idcar.ToString();
@@ -351,29 +351,29 @@ public partial class User_BidManage_BidOrderlist : System.Web.UI.Page
 
             model.Freight_remark = " ";
             model.Balance_remark = "";
-            if (OCl.Add(model))
+            if (borderlist.Add(model))
             {
-                DataTable dtid = OCl.GetOrderbyOrderNo(orderid);
+                DataTable dtid = borderlist.GetOrderbyOrderNo(orderid);
                 if (dtid.Rows.Count > 0)
                 {
 
                     int ordid = DataConverter.CLng(dtid.Rows[0]["id"]);
-                    DataTable cartprotable = Cll.GetCartProCartID(idcart);
+                    DataTable cartprotable = bcartpro.GetCartProCartID(idcart);
                     for (int j = 0; j < cartprotable.Rows.Count; j++)
                     {
                         int cpnum = DataConverter.CLng(cartprotable.Rows[j]["Pronum"].ToString());
                         int cpid = DataConverter.CLng(cartprotable.Rows[j]["ProID"].ToString());
-                        M_Product cpProdect = bll.GetproductByid(cpid);
+                        M_Product cpProdect = bproduct.GetproductByid(cpid);
                         if (cpProdect.JisuanFs == 1)
                         {
                             int gdshenyu = cpProdect.Stock - cpnum;
-                            bll.ProUpStock(cpid, gdshenyu);
+                            bproduct.ProUpStock(cpid, gdshenyu);
                         }
 
                     }
                     ordid = DataConverter.CLng(dtid.Rows[0]["id"]);
-                    Cll.UpCartProorcode(ordid, idcart);
-                    ACl.DeleteByID(idcart);
+                    bcartpro.UpCartProorcode(ordid, idcart);
+                    bcart.DeleteByID(idcart);
                     if (ckdizhi.Checked)
                     {
                         adddizhi();
