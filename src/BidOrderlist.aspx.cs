@@ -40,7 +40,7 @@ public partial class User_BidManage_BidOrderlist : System.Web.UI.Page
             string[] city = cityinfo.Split(new char[] { '、' }, StringSplitOptions.RemoveEmptyEntries);
             for (int i = 0; i < city.Length; i++)
             {
-                this.DropDownList1.Items.Add(city[i].Trim().ToString());
+                this.DropDownList1.Items.Add(city[i].Trim());
             }
             this.DropDownList1.SelectedValue = SiteConfig.DeliverConfig.City;
             hftype.Value = Request.QueryString["Type"];
@@ -75,7 +75,7 @@ public partial class User_BidManage_BidOrderlist : System.Web.UI.Page
             GetYunFei(DataConverter.CLng(Delivery.SelectedValue));
             Binddddizhi();
 
-            EvreTix.Model.M_Compete MCompete = bcompete.GetSelect(DataConverter.CLng(Request.QueryString["cid"]));
+            M_Compete MCompete = bcompete.GetSelect(DataConverter.CLng(Request.QueryString["cid"]));
 
             if (MCompete != null && MCompete.ID > 0)
             {
@@ -88,8 +88,7 @@ public partial class User_BidManage_BidOrderlist : System.Web.UI.Page
 
                 //得到出价次数
                 int cishu = 0;
-                //得到出价次数
-                System.Data.DataTable dtjishu = bcompetehistory.GetSelect(MCompete.ID, buser.GetLogin().UserID);
+                DataTable dtjishu = bcompetehistory.GetSelect(MCompete.ID, buser.GetLogin().UserID);
                 if (dtjishu != null && dtjishu.Rows.Count > 0)
                 {
                     cishu = dtjishu.Rows.Count;
@@ -103,9 +102,9 @@ public partial class User_BidManage_BidOrderlist : System.Web.UI.Page
                 {
                     //换算
                     //金币=》RMB RMB÷金币 
-                    double sr = SiteConfig.UserConfig.MoneyExchangeDummyPurseByMoney / SiteConfig.UserConfig.MoneyExchangeDummyPurseByDummyPurse;
+                    double DummyPurseExchangeRate = SiteConfig.UserConfig.MoneyExchangeDummyPurseByMoney / SiteConfig.UserConfig.MoneyExchangeDummyPurseByDummyPurse;
                     //采购价-出价次数*保底价（换算）
-                    lblshijia.Text = (product.LinPrice - cishu*MCompete.DepVal*sr).ToString();
+                    lblshijia.Text = (product.LinPrice - cishu*MCompete.DepVal*DummyPurseExchangeRate).ToString();
                 }
                 else
                 {
@@ -138,7 +137,6 @@ public partial class User_BidManage_BidOrderlist : System.Web.UI.Page
             carid = DataConverter.CLng(dtcar.Rows[0]["id"].ToString());
         }
         hfcid.Value = carid.ToString();
-        int statuststat = Prod.Stock;
 
         M_CartPro cart = new M_CartPro();
         cart.Addtime = System.DateTime.Now;
@@ -154,7 +152,7 @@ public partial class User_BidManage_BidOrderlist : System.Web.UI.Page
 
         bcartpro.Add(cart);
 
-        bproduct.ProUpStock(Prod.ID, statuststat);
+        bproduct.ProUpStock(Prod.ID, Prod.Stock);
 
     }
     public string getIP()
@@ -246,12 +244,10 @@ public partial class User_BidManage_BidOrderlist : System.Web.UI.Page
     protected void Button1_Click(object sender, EventArgs e)
     {
         string Addusername = buser.GetLogin().UserName;
-        int idprodect = DataConverter.CLng(Request.Form["prodectid"]);
         int klstatus = 0;
         string pstring = "";
         //验证库存
-        int cartid = buser.GetLogin().UserID;
-        M_CartPro cartmodel = new M_CartPro();
+        int userid = buser.GetLogin().UserID;
 
         int idcart = DataConverter.CLng(hfcid.Value);
         DataTable carprotable = bcartpro.GetCartProCartID(idcart);
@@ -260,8 +256,7 @@ public partial class User_BidManage_BidOrderlist : System.Web.UI.Page
             int cartpronum = DataConverter.CLng(carprotable.Rows[i]["Pronum"]);
             int idprodect1 = DataConverter.CLng(carprotable.Rows[i]["ProID"]);
             M_Product Mprodectstock = bproduct.GetproductByid(idprodect1);
-            int status = Mprodectstock.Allowed;
-            if (Mprodectstock.JisuanFs == 1 && status == 0)
+            if (Mprodectstock.JisuanFs == 1 && Mprodectstock.Allowed == 0)
             {
                 int shengyu = Mprodectstock.Stock - cartpronum;
                 if (shengyu < 0)
@@ -273,16 +268,8 @@ public partial class User_BidManage_BidOrderlist : System.Web.UI.Page
         }
         if (klstatus == 0)
         {
-            int carid = DataConverter.CLng(hfcid.Value);
-            M_Cart carmodel = bcart.GetCartByid(carid);
-            string username = carmodel.Username;
-            int idcar = carmodel.ID;
-            string cartid1 = idcar.ToString();
-            int userid = carmodel.userid;
-            DateTime addtime = carmodel.Addtime;
-            string getip = carmodel.Getip;
+            M_Cart carmodel = bcart.GetCartByid(idcart);
             double allmoney = carmodel.AllMoney;
-            int pronum = carmodel.Pronum;
 
 
             string orderid = "DD" + Convert.ToString(System.DateTime.Now.Year) + Convert.ToString(System.DateTime.Now.Month) + Convert.ToString(System.DateTime.Now.Day)
@@ -294,7 +281,7 @@ public partial class User_BidManage_BidOrderlist : System.Web.UI.Page
             model.Email = DataSecurity.FilterBadChar(this.Email.Text);
             model.Payment = DataConverter.CLng(Payment.Text);
             model.Invoice = DataSecurity.FilterBadChar(this.Invoice.Text);
-            model.city = DataSecurity.FilterBadChar(this.DropDownList1.SelectedValue.ToString());
+            model.city = DataSecurity.FilterBadChar(this.DropDownList1.SelectedValue);
             if (this.Invoiceneeds.Checked)
                 model.Invoiceneeds = 1;
             else
@@ -317,12 +304,12 @@ public partial class User_BidManage_BidOrderlist : System.Web.UI.Page
             model.Ordermessage = "";
             model.Merchandiser = "";
             model.Internalrecords = "";
-            M_UserInfo MEmberFan = buser.GetLogin();
-            M_Card Mcard = bc.SelectUser(MEmberFan.UserID);
-            if (Mcard.Card_ID > 0 && Mcard.CardState == 2 && Mcard.CircumscribeTime >= System.DateTime.Now && MEmberFan.UserID > 0)
+            M_UserInfo Muser = buser.GetLogin();
+            M_Card Mcard = bc.SelectUser(Muser.UserID);
+            if (Mcard.Card_ID > 0 && Mcard.CardState == 2 && Mcard.CircumscribeTime >= System.DateTime.Now && Muser.UserID > 0)
             {
                 M_CardType Mctype = bcType.SelectType(Mcard.VIPType);
-                Response.Write("<script language=javascript>alert('你已激活VIP卡，享受优惠:" + HttpUtility.JavaScriptStringEncode(Mctype.typename + MEmberFan.UserID) + "'); </script>");
+                Response.Write("<script language=javascript>alert('你已激活VIP卡，享受优惠:" + HttpUtility.JavaScriptStringEncode(Mctype.typename + Muser.UserID) + "'); </script>");
                 allmoney = allmoney * (1 - DataConverter.CDouble(Mctype.iscount));
                 model.IsCount = true;
             }
@@ -346,7 +333,7 @@ public partial class User_BidManage_BidOrderlist : System.Web.UI.Page
             model.Ordertype = 0;
             model.AddTime = System.DateTime.Now;
             model.AddUser = Addusername;
-            model.Userid = DataConverter.CLng(cartid);
+            model.Userid = userid;
             model.Integral = DataConverter.CLng(Request.Form["jifen"]);
 
             model.Freight_remark = " ";
@@ -371,7 +358,6 @@ public partial class User_BidManage_BidOrderlist : System.Web.UI.Page
                         }
 
                     }
-                    ordid = DataConverter.CLng(dtid.Rows[0]["id"]);
                     bcartpro.UpCartProorcode(ordid, idcart);
                     bcart.DeleteByID(idcart);
                     if (ckdizhi.Checked)
@@ -404,7 +390,6 @@ public partial class User_BidManage_BidOrderlist : System.Web.UI.Page
     }
     private void adddizhi()
     {
-        B_UserRecei breceiver = new B_UserRecei();
         M_UserRecei Modeluser = new M_UserRecei();
 
         Modeluser.isDefault = 1;
@@ -436,7 +421,7 @@ public partial class User_BidManage_BidOrderlist : System.Web.UI.Page
         Modeluser.Zipcode = ZipCode.Text;
         Modeluser.Email = Email.Text;
 
-        breceiver.GetInsert(Modeluser);
+        buserrecei.GetInsert(Modeluser);
     }
     protected void Delivery_SelectedIndexChanged1(object sender, EventArgs e)
     {
