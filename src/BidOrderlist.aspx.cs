@@ -49,20 +49,20 @@ public partial class User_BidManage_BidOrderlist : System.Web.UI.Page
         fileset.ReadXml(filename);
         infotable = fileset.Tables[0].DefaultView.Table;
 
-        DataTable paydt = bpayplat.GetPayPlatAll();
-        DataView dpayview = paydt.DefaultView;
-        DataTable payplattable = dpayview.ToTable(false, new string[] { "PayPlatName", "PayPlatID" });
-        System.Collections.Hashtable payht = new System.Collections.Hashtable();
-        foreach (DataRow dr in payplattable.Rows)
-        {
-            payht.Add(dr[1].ToString(), dr[0].ToString());
-        }
-
-        DataTable dt = bdelivier.GetDelivierAll();
-        DataView dv = dt.DefaultView;
-        DataTable delivierable = dv.ToTable(false, new string[] { "deliname", "id" });
         if (!IsPostBack)
         {
+            DataTable paydt = bpayplat.GetPayPlatAll();
+            DataView dpayview = paydt.DefaultView;
+            DataTable payplattable = dpayview.ToTable(false, new string[] { "PayPlatName", "PayPlatID" });
+            System.Collections.Hashtable payht = new System.Collections.Hashtable();
+            foreach (DataRow dr in payplattable.Rows)
+            {
+                payht.Add(dr[1].ToString(), dr[0].ToString());
+            }
+
+            DataTable dt = bdelivier.GetDelivierAll();
+            DataView dv = dt.DefaultView;
+            DataTable delivierable = dv.ToTable(false, new string[] { "deliname", "id" });
             Payment.DataSource = payht;
             Payment.DataValueField = "key";
             Payment.DataTextField = "value";
