@@ -24,7 +24,7 @@ public class BidListTests
         foreach (string name in new[] { "e1running", "e1lost", "e1trial" }) Assert.DoesNotContain(name, html);
         string trial = site.Get("e1", "BidEnd.aspx?type=1");
         Assert.Contains("e1trial", trial);
-        Assert.Contains("e1trial", site.Get("e1", "BidEnd.aspx" + Regex.Match(trial, "<span id=\"Endpage\"><a href=([^>]+)>").Groups[1].Value));
+        Assert.Contains("e1trial", site.Get("e1", "BidEnd.aspx" + Site.Link(trial, "Endpage")));
         Assert.Contains("e1trial", site.Get("e1", "BidEnd.aspx?type=1&txtPage=0"));
 
         var response = site.PostBack("e1", "BidEnd.aspx?type=0", html, "repf$ctl00$subm");
@@ -48,7 +48,7 @@ public class BidListTests
         string html = site.Get("p1", "Bidpaul.aspx?type=1");
         Assert.Matches("p1canbuy(.|\\n)*您出价4次   花费：¥4(.|\\n)*>保价购买<", html);
         Assert.Single(Regex.Matches(html, "<img "));
-        Assert.Contains("p1canbuy", site.Get("p1", "Bidpaul.aspx" + Regex.Match(html, "<span id=\"Endpage\"><a href=([^>]+)>").Groups[1].Value));
+        Assert.Contains("p1canbuy", site.Get("p1", "Bidpaul.aspx" + Site.Link(html, "Endpage")));
         Assert.Contains("p1canbuy", site.Get("p1", "Bidpaul.aspx?type=1&txtPage=0"));
         var response = site.PostBack("p1", "Bidpaul.aspx?type=1", html, "repf$ctl00$subm");
         Assert.EndsWith("BidOrderlist.aspx?cid=" + canBuy + "&Type=1", response.Headers.Location.OriginalString);

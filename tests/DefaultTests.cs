@@ -1,4 +1,3 @@
-using System.Text.RegularExpressions;
 using Xunit;
 
 [Collection("site")]
@@ -41,7 +40,7 @@ public class DefaultTests
         string html = site.Get("d2", "Default.aspx?type=1&txtPage=1");
         Assert.Contains("d2first", html);
         Assert.DoesNotContain("d2second", html);
-        string next = Regex.Match(html, "<span id=\"Downpage\"><a href=([^>]+)>").Groups[1].Value;
+        string next = Site.Link(html, "Downpage");
         string second = site.Get("d2", "Default.aspx" + next);
         Assert.Contains("d2second", second);
         Assert.DoesNotContain("d2first", second);

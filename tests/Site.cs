@@ -88,6 +88,11 @@ public sealed class Site : IDisposable
     {
         return PostBack(user, url, html, target, changes).Content.ReadAsStringAsync().Result;
     }
+    /// <summary>The address of the paging link "id" (Toppage, Nextpage, Downpage, Endpage) in "html".</summary>
+    public static string Link(string html, string id)
+    {
+        return Regex.Match(html, "<span id=\"" + id + "\"><a href=([^>]+)>").Groups[1].Value;
+    }
     static string Attr(string tag, string name)
     {
         Match m = Regex.Match(tag, "\\s" + name + "=\"([^\"]*)\"");
